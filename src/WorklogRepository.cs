@@ -75,6 +75,36 @@ public partial class WorklogRepository : IWorklogRepository
         return (await SaveAsync(applicationId, new PmWorklog[] { worklog }, actorId)).FirstOrDefault();
     }
 
+    public async Task<IEnumerable<PmWorklog>> SaveAsync(Guid applicationId, IEnumerable<PmWorklog> worklog, Guid? actorId)
+    {
+        // Id 0 adds a new entry; another id updates that row of this application only, and ids
+        // that are not in it are silently skipped, as DeleteManyAsync drops them.
+        var ids = worklog.Select(x => x.Id).Where(id => id != 0).ToArray();
+        var existing = await _dbContext.Worklogs.Where(p => p.ApplicationId == applicationId && ids.Contains(p.Id)).ToDictionaryAsync(p => p.Id);
+        var saved = new List<PmWorklog>();
+        foreach (var item in worklog)
+        {
+            if (item.Id == 0)
+            {
+                item.ApplicationId = applicationId;
+                item.CreatedOnDate = DateTime.UtcNow;
+                item.ActorUserId = actorId ?? item.ActorUserId;
+                _dbContext.Worklogs.Add(item);
+                saved.Add(item);
+            }
+            else if (existing.TryGetValue(item.Id, out var row))
+            {
+                row.RelatedObjectId = item.RelatedObjectId;
+                row.ActorUserId = actorId ?? item.ActorUserId;
+                row.ActorUsername = item.ActorUsername;
+                saved.Add(row);
+            }
+        }
+
+        await _dbContext.SaveChangesAsync();
+        return saved;
+    }
+
     public async Task<IEnumerable<PmWorklog>> DeleteManyAsync(Guid applicationId, long[] deleteIds)
     {
         // Ids from other applications or ids that do not exist are silently dropped; only matching
