@@ -31,7 +31,7 @@ public partial class WorklogRepository : IWorklogRepository
 
         // Every query is limited to the given application first, so later filters never reach
         // other tenants' rows.
-        var query = _dbContext.Worklogs.Where(q => q.ApplicationId == applicationId);
+        var query = _dbContext.Worklogs.Where(x => x.ApplicationId == applicationId);
 
         // A null or empty Guid means "no related-object filter" rather than matching rows whose id
         // is empty.
@@ -64,8 +64,7 @@ public partial class WorklogRepository : IWorklogRepository
             sortField = q.Sort;
         }
 
-        var result = await query.GetPagedAsync<PmWorklog>(q.CurrentPage.Value, q.PageSize.Value, sortField);
-        return result;
+        return await query.GetPagedAsync(q.CurrentPage.Value, q.PageSize.Value, sortField);
     }
 
     public async Task<PmWorklog> SaveAsync(Guid applicationId, PmWorklog worklog, Guid actorId)
