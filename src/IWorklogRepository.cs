@@ -12,7 +12,7 @@ public interface IWorklogRepository
     /// <summary>
     /// The batch save takes a nullable actor id, while the single-item overload requires one.
     /// </summary>
-    Task<IEnumerable<PmWorklog>> SaveAsync(Guid applicationId, IEnumerable<PmWorklog> worklog, Guid? actorId);
+    Task<IEnumerable<PmWorklog>> SaveAsync(Guid applicationId, IEnumerable<PmWorklog> worklogs, Guid? actorId);
     /// <summary>
     /// Returns the entities that were actually removed, which may be fewer than the requested ids.
     /// </summary>

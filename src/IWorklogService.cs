@@ -13,6 +13,6 @@ public interface IWorklogService
     /// Saves one entry on behalf of the actor and returns it, or null if nothing was saved.
     /// </summary>
     Task<PmWorklog> SaveAsync(Guid applicationId, PmWorklog worklog, RequestUser actor);
-    Task<IEnumerable<PmWorklog>> SaveAsync(Guid applicationId, IEnumerable<PmWorklog> worklog, RequestUser actor);
+    Task<IEnumerable<PmWorklog>> SaveAsync(Guid applicationId, IEnumerable<PmWorklog> worklogs, RequestUser actor);
     Task<IEnumerable<PmWorklog>> DeleteManyAsync(Guid applicationId, long[] deleteIds, RequestUser actor);
 }

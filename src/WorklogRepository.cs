@@ -11,9 +11,9 @@ public partial class WorklogRepository : IWorklogRepository
 {
     private readonly ProjectMngDbContext _dbContext;
 
-    public WorklogRepository(ProjectMngDbContext dataContext)
+    public WorklogRepository(ProjectMngDbContext dbContext)
     {
-        _dbContext = dataContext;
+        _dbContext = dbContext;
     }
 
     public async Task<PmWorklog> FindAsync(Guid applicationId, long worklogId)
@@ -74,14 +74,14 @@ public partial class WorklogRepository : IWorklogRepository
         return (await SaveAsync(applicationId, new PmWorklog[] { worklog }, actorId)).FirstOrDefault();
     }
 
-    public async Task<IEnumerable<PmWorklog>> SaveAsync(Guid applicationId, IEnumerable<PmWorklog> worklog, Guid? actorId)
+    public async Task<IEnumerable<PmWorklog>> SaveAsync(Guid applicationId, IEnumerable<PmWorklog> worklogs, Guid? actorId)
     {
         // Id 0 adds a new entry; another id updates that row of this application only, and ids
         // that are not in it are silently skipped, as DeleteManyAsync drops them.
-        var ids = worklog.Select(x => x.Id).Where(id => id != 0).ToArray();
+        var ids = worklogs.Select(x => x.Id).Where(id => id != 0).ToArray();
         var existing = await _dbContext.Worklogs.Where(p => p.ApplicationId == applicationId && ids.Contains(p.Id)).ToDictionaryAsync(p => p.Id);
         var saved = new List<PmWorklog>();
-        foreach (var item in worklog)
+        foreach (var item in worklogs)
         {
             if (item.Id == 0)
             {

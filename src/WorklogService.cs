@@ -31,11 +31,11 @@ public class WorklogService : IWorklogService
         return (await SaveAsync(applicationId, new PmWorklog[] { worklog }, actor)).FirstOrDefault();
     }
 
-    public async Task<IEnumerable<PmWorklog>> SaveAsync(Guid applicationId, IEnumerable<PmWorklog> worklog, RequestUser actor)
+    public async Task<IEnumerable<PmWorklog>> SaveAsync(Guid applicationId, IEnumerable<PmWorklog> worklogs, RequestUser actor)
     {
         // Only the actor's user id reaches the repository; the rest of the request user is not
         // used.
-        return await _worklogRepository.SaveAsync(applicationId, worklog, actor.UserId);
+        return await _worklogRepository.SaveAsync(applicationId, worklogs, actor.UserId);
     }
 
     public async Task<IEnumerable<PmWorklog>> DeleteManyAsync(Guid applicationId, long[] deleteIds, RequestUser actor)
